@@ -1,0 +1,409 @@
+using System;
+using System.Collections.ObjectModel;
+using System.IO;
+using System.Linq;
+using System.Windows;
+using System.Windows.Controls;
+using System.Windows.Input;
+using System.Windows.Media;
+using System.Windows.Shapes;
+using System.Xml;
+
+namespace CorrectIt
+{
+    public class text
+    {
+        public string Content;
+        public string Copyright;
+        public string Header;
+        public string TextType;
+        public text()
+        {
+        }
+    }
+
+    public class TextProvider
+    {
+        private Collection<text> texts;
+        private Collection<string> textTypes;
+        private Collection<string> selectedTextTypes;
+        private int selectedText;
+        private SelectionDialog sd;
+
+        public int TextCount;
+        private Random rnd = new Random();
+
+        public TextProvider()
+        {
+            texts = new Collection<text>();
+            textTypes = new Collection<string>();
+            // Both fields point to the same collection at first, so every category starts checked
+            // in the first dialog.
+            selectedTextTypes = textTypes;
+            readTexts();
+            TextCount = texts.Count;
+        }
+
+        private void readTexts()
+        {
+            XmlTextReader textReader = null;
+            try
+            {
+                // The path is relative, so the file is looked up in the current working directory.
+                textReader = new XmlTextReader("Texte.xml");
+                textReader.XmlResolver = null;
+                // Set before the loop so that text found outside any text element still has an
+                // object to go into.
+                text t = new text();
+                while (textReader.Read())
+                {
+                    switch (textReader.NodeType)
+                    {
+                        case XmlNodeType.Element:
+                            // Read elements
+
+                            if (textReader.Name.Equals("text"))
+                            {
+                                t = new text();
+                                t.TextType = "-";
+                                t.Header = "";
+                                t.Content = "";
+
+                                // read the attributes of the current node
+                                while (textReader.MoveToNextAttribute())
+                                {
+                                    if (textReader.Name.ToLower().Equals("header"))
+                                    {
+                                        t.Header = textReader.Value;
+                                    }
+                                    else
+                                        if (textReader.Name.ToLower().Equals("type"))
+                                        {
+                                            t.TextType = textReader.Value;
+                                        }
+                                        else
+                                            if (textReader.Name.ToLower().Equals("copyright"))
+                                            {
+                                                t.Copyright = textReader.Value;
+                                            }
+                                }
+                            }
+                            break;
+
+                        case XmlNodeType.Text:
+                            // Every text node is added as its own entry, so a text element made of
+                            // several text nodes gives several entries that share one object.
+                            t.Content = clean(textReader.Value);
+                            // Categories are collected in the order they first appear in the file.
+                            if (!textTypes.Contains(t.TextType))
+                            {
+                                textTypes.Add(t.TextType);
+                            }
+                            texts.Add(t);
+                            break;
+
+                        case XmlNodeType.Attribute:
+                            // Read Attributes
+                            break;
+
+                        case XmlNodeType.EndElement:
+                            // read end element
+                            break;
+                    }
+                }
+                textReader.Close();
+            }
+            catch 
+            {
+                MessageBox.Show("Leider wurde die Datei mit den Übungstexten nicht gefunden.\n\nDie Datei Texte.xml muss im gleichen Verzeichnis sein wie die Programmdatei!", "Fehler bei der Installation", MessageBoxButton.OK, MessageBoxImage.Hand);
+            }
+        }
+
+
+        private string clean(string s)
+        {
+            s = s.Replace("\r\n", " ");
+            // Three passes shrink runs of up to 8 spaces to one: 8 become 4, then 2, then 1.
+            s = s.Replace("  ", " ");
+            s = s.Replace("  ", " ");
+            s = s.Replace("  ", " ");
+            // Throws on an empty string, since s[0] does not exist.
+            if (s[0].Equals(' '))
+            {
+                s = s.Substring(1);
+            }
+            return s;
+        }
+
+        public void Prepare()
+        {
+            sd = new SelectionDialog();
+            sd.InitDialog("Welche Texte sollen verwendet werden?", textTypes, selectedTextTypes);
+            sd.ShowDialog();
+            // Stays null when the dialog is closed without OK, so the previous choice is kept.
+            if (sd.SelectionResult() != null)
+            {
+                selectedTextTypes = sd.SelectionResult();
+            }
+
+            selectedText = -1;
+            // Keeps drawing at random until a text of a chosen category turns up. It needs at
+            // least one text and at least one matching text, or it loops forever.
+            while (selectedText == -1)
+            {
+                selectedText = rnd.Next(texts.Count);
+                if (selectedTextTypes != null)
+                {
+                    if (!selectedTextTypes.Contains(texts.ElementAt(selectedText).TextType))
+                    {
+                        selectedText = -1;
+                    }
+                }
+            }
+            sd.Close();
+        }
+
+        public string GetHeader()
+        {
+            return texts.ElementAt(selectedText).Header;
+        }
+
+        public string GetCopyright()
+        {
+            return "Text: " + texts.ElementAt(selectedText).Copyright;
+        }
+
+        public string GetText()
+        {
+            return texts.ElementAt(selectedText).Content;
+        }
+    }
+
+    /// <summary>
+    /// Interaktionslogik für MainWindow.xaml
+    /// </summary>
+    public partial class MainWindow : System.Windows.Window
+    {
+        /// <summary>
+        /// Set by CountErrors. Errors lists the word indices that differ from the original.
+        /// </summary>
+        private int ErrorCount;
+        private string[] _original;
+        private string[] _input;
+        private Collection<int> Errors;
+        private Collection<Wordling> wordlings;
+        private TextProvider tp;
+        private ErrorProducer er;
+        private string endMode = "";
+
+        public MainWindow()
+        {
+            InitializeComponent();
+            tp = new TextProvider();
+            // Close is called from the constructor, so the code after it still runs.
+            if (tp.TextCount < 1)
+            {
+                this.Close();
+            }
+            er = new ErrorProducer();
+            ErrorText.Focusable = false;
+            HeaderText.Text = "Herzlich Willkommen!";
+            ErrorText.Text = "Mit diesem kleinen Spiel kannst Du üben, Fehler in Texten zu finden und zu verbessern...\n\nDie Texte stammen unter anderem von:\n- www.klassenarbeiten.de\n- www.gutenberg.org\n\nEs stehen " + tp.TextCount.ToString() + " Texte zur Verfügung.\n\n\n\nViel Spaß und gutes Üben!";
+        }
+
+        private void PrepareNewGame()
+        {
+            ErrorCanvas.Children.Clear();
+            tp.Prepare();
+            er.Prepare();
+            HeaderText.Text = tp.GetHeader();
+            CopyrightText.Text = tp.GetCopyright();
+            ErrorText.Text = er.Produce(tp.GetText());
+            ErrorText.Focusable = true;
+
+            // The round keeps the unedited text split into words, and later answers are checked
+            // against it by index.
+            _original = TextSplitter.Split(tp.GetText());
+        }
+
+        private void ErrorText_MouseMove(object sender, MouseEventArgs e)
+        {
+        }
+
+        private void CountErrors()
+        {
+            // The player's text is compared word by word. If the player joins or splits words,
+            // later words shift and count as errors, and _input being shorter than _original
+            // throws.
+            _input = TextSplitter.Split(ErrorText.Text);
+            ErrorCount = 0;
+            Errors = new Collection<int>();
+
+            for (int i = 0; i < _original.Count(); i++)
+            {
+                if (!_original[i].Equals(_input[i]))
+                {
+                    ErrorCount++;
+                    Errors.Add(i);
+                }
+            }
+        }
+        
+        private void ReadyButton_Click(object sender, RoutedEventArgs e)
+        {
+            endMode = "Fertig";
+            CountErrors();
+
+            if (ErrorCount > 0)
+            {
+                MessageBox.Show("Oh... Du hast noch "+ErrorCount.ToString()+" Fehler übersehen!", "Schade!", MessageBoxButton.OK,MessageBoxImage.Hand);
+            }
+            else
+            {
+                ErrorText.Focusable = false;
+                Welldone();
+                GameEnded();
+                saveGameStatsToFile();
+            }
+        }
+
+        private void Welldone()
+        {
+            MessageBox.Show("Du hast alle Fehler gefunden!","Prima!", MessageBoxButton.OK,MessageBoxImage.Exclamation);
+        }
+
+        /// <summary>
+        /// Finds each word's place in the player's text so marks can be drawn over it.
+        /// </summary>
+        private void PrepareWordlings()
+        {
+            int lastpos = 0;
+            wordlings = new Collection<Wordling>();
+            foreach (string wordling in _input)
+            {
+                int pos = ErrorText.Text.IndexOf(wordling, lastpos);
+                if (pos > -1)
+                {
+                    Wordling wl = new Wordling(pos, wordling);
+                    wordlings.Add(wl);
+                    lastpos = pos + wordling.Length;
+                }
+                else
+                {
+                    throw (new InvalidOperationException());
+                }
+            }
+        }
+
+        private void GiveUpButton_Click(object sender, RoutedEventArgs e)
+        {
+            endMode = "Aufgeben";
+            ErrorText.Focusable = false;
+            ErrorCanvas.Children.Clear();
+            CountErrors();
+            // Must run after CountErrors, which fills _input.
+            PrepareWordlings();
+
+            if (ErrorCount > 0)
+            {
+                foreach (int fel in Errors)
+                {
+                    int pos = wordlings.ElementAt(fel).Pos();
+                    Rect r1 = ErrorText.GetRectFromCharacterIndex(pos, false);
+                    // The end rectangle uses the trailing edge of the last character. The width
+                    // then runs from the first character's left edge to the last one's right edge.
+                    Rect r2 = ErrorText.GetRectFromCharacterIndex(pos + wordlings.ElementAt(fel).Text().Length - 1, true);
+                    Rectangle r = new Rectangle();
+                    // Does not handle a word that wraps onto two lines.
+                    r.Width = r2.Left - r1.Left + r1.Width;
+                    r.Height = r1.Height;
+                    r.Fill = new SolidColorBrush(Colors.Red);
+                    r.Opacity = 0.5;
+
+                    Canvas.SetLeft(r, r1.Left);
+                    Canvas.SetTop(r, r1.Top);
+                    ErrorCanvas.Children.Add(r);
+                }
+            }
+            else
+            {
+                Welldone();
+            }
+            GameEnded();
+            saveGameStatsToFile();
+        }
+
+        private void GameEnded()
+        {
+            ReadyButton.Visibility = System.Windows.Visibility.Hidden;
+            GiveUpButton.Visibility = System.Windows.Visibility.Hidden;
+            NewGameButton.Visibility = System.Windows.Visibility.Visible;
+        }
+
+        private void NewGameButton_Click(object sender, RoutedEventArgs e)
+        {
+            PrepareNewGame();
+            ErrorText.Focusable = true;
+            ReadyButton.Visibility = System.Windows.Visibility.Visible;
+            GiveUpButton.Visibility = System.Windows.Visibility.Visible;
+            NewGameButton.Visibility = System.Windows.Visibility.Hidden;
+        }
+
+        /// <summary>
+        /// Appends one line per round: time;mode;count;header;wrong words separated by commas.
+        /// </summary>
+        private void saveGameStatsToFile()
+        {
+            string errorString = "";
+            // When Ready is pressed with everything correct, ErrorCount is 0 and wordlings is not
+            // read.
+            if (ErrorCount > 0)
+            {
+                foreach (int fel in Errors)
+                {
+                    errorString = errorString + "," + wordlings.ElementAt(fel).Text();
+                }
+                // The loop writes a comma before every word, so the first one is cut off: ",a,b"
+                // becomes "a,b".
+                if (errorString[0] == ',')
+                {
+                    errorString = errorString.Substring(1);
+                }
+
+            }
+
+            try
+            {
+                // File.AppendText creates the file if it is missing.
+                StreamWriter sw = File.AppendText("correctit.dat");
+                sw.WriteLine(DateTime.Now.ToString() + ";" + endMode + ";" + ErrorCount.ToString() + ";" + tp.GetHeader() + ";" + errorString);
+                sw.Flush();
+                sw.Close();
+            }
+            catch (FileNotFoundException)
+            {
+                StreamWriter fileIO;
+                try
+                {
+                    fileIO = new StreamWriter("correctit.dat");
+                    fileIO.WriteLine(DateTime.Now.ToString() + ";" + endMode + ";" + ErrorCount.ToString() + ";" + tp.GetHeader() + ";" + errorString);
+                    fileIO.Flush();
+                    fileIO.Close();
+                }
+                catch
+                {
+                }
+            }
+            catch
+            {
+            }
+        }
+
+        private void Window_Closed(object sender, EventArgs e)
+        {
+            // Ends the process however the window was closed.
+            Application.Current.Shutdown();
+        }
+
+    }
+}

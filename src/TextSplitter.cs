@@ -1,0 +1,54 @@
+using System;
+using System.Collections.ObjectModel;
+using System.Linq;
+
+namespace CorrectIt
+{
+    /// <summary>
+    /// Cuts a text into words at whitespace and punctuation. Callers compare the results by index,
+    /// so both sides must be split by this same method.
+    /// </summary>
+    public static class TextSplitter
+    {
+        private static char chr(int n)
+        {
+            // Gives the carriage return and line feed codes as chars: chr(13) is '\r' and chr(10)
+            // is '\n'.
+            return (char)n;
+        }
+        
+        public static string[] Split(string s)
+        {
+            string[] arr = s.Split(
+                new char[] 
+                {
+                    ' ',
+                    chr(13),
+                    chr(10),
+                    '.',
+                    '"',
+                    ',',
+                    '!',
+                    '?',
+                    ':',
+                    ';',
+                    '\t',
+                    '_',
+                    '#'
+                });
+
+            Collection<string> cs = new Collection<string>();
+
+            foreach (string cj in arr)
+            {
+                // Separators next to each other produce empty pieces, which are dropped here.
+                if (!String.IsNullOrEmpty(cj))
+                {
+                    cs.Add(cj);
+                }
+            }
+
+            return cs.ToArray();
+        }
+    }
+}
