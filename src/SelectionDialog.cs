@@ -64,6 +64,7 @@ namespace CorrectIt
             }
             else
             {
+                selectionResult = null;
                 MessageBox.Show("Bitte eine Auswahl treffen...\n\nOhne geht es nicht!", "Hups...", MessageBoxButton.OK,MessageBoxImage.Hand);
             }
         }
