@@ -233,15 +233,19 @@ namespace CorrectIt
         private void CountErrors()
         {
             // The player's text is compared word by word. If the player joins or splits words,
-            // later words shift and count as errors, and _input being shorter than _original
-            // throws.
+            // later words shift and count as errors. A word missing at the end of _input counts
+            // as an error too, but has no index in _input to mark.
             _input = TextSplitter.Split(ErrorText.Text);
             ErrorCount = 0;
             Errors = new Collection<int>();
 
             for (int i = 0; i < _original.Count(); i++)
             {
-                if (!_original[i].Equals(_input[i]))
+                if (i >= _input.Count())
+                {
+                    ErrorCount++;
+                }
+                else if (!_original[i].Equals(_input[i]))
                 {
                     ErrorCount++;
                     Errors.Add(i);
@@ -365,7 +369,7 @@ namespace CorrectIt
                 }
                 // The loop writes a comma before every word, so the first one is cut off: ",a,b"
                 // becomes "a,b".
-                if (errorString[0] == ',')
+                if (errorString.StartsWith(","))
                 {
                     errorString = errorString.Substring(1);
                 }
