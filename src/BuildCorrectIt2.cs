@@ -220,15 +220,15 @@ namespace CorrectIt
         {
             string[] singleLetters = { "mm", "nn", "tt", "rr", "ss", "ll", "gg", "pp" };
             
-            // Every listed pair found past index 0 gets a third letter, so "Sonne" becomes
-            // "Sonnne".
+            // Every listed pair found past index 0 loses one of its letters, so "Sonne" becomes
+            // "Sone".
             for (int i = 0; i < singleLetters.Count(); i++)
             {
                 int pos = s.IndexOf(singleLetters.ElementAt(i));
                 if (pos > 0)
                 {
                     string s1 = s.Substring(0, pos + 1);
-                    string s2 = s.Substring(pos);
+                    string s2 = s.Substring(pos + 2);
                     s = s1 + s2;
                 }
             }

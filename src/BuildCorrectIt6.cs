@@ -111,11 +111,17 @@ namespace CorrectIt
                             break;
                     }
                 }
-                textReader.Close();
             }
             catch 
             {
                 MessageBox.Show("Leider wurde die Datei mit den Übungstexten nicht gefunden.\n\nDie Datei Texte.xml muss im gleichen Verzeichnis sein wie die Programmdatei!", "Fehler bei der Installation", MessageBoxButton.OK, MessageBoxImage.Hand);
+            }
+            finally
+            {
+                if (textReader != null)
+                {
+                    textReader.Close();
+                }
             }
         }
 
