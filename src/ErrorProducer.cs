@@ -101,14 +101,14 @@ namespace CorrectIt
             int lastpos = 0;
             _wordlings = new Collection<Wordling>();
             _words = TextSplitter.Split(text);
-            foreach (string wordling in _words)
+            foreach (string word in _words)
             {
-                int pos = text.IndexOf(wordling, lastpos);
+                int pos = text.IndexOf(word, lastpos);
                 if (pos > -1)
                 {
-                    Wordling wl = new Wordling(pos, wordling);
+                    Wordling wl = new Wordling(pos, word);
                     _wordlings.Add(wl);
-                    lastpos = pos + wordling.Length;
+                    lastpos = pos + word.Length;
                 }
                 else
                 {
@@ -370,14 +370,14 @@ namespace CorrectIt
             // With fewer words than ERRORS, the count starts higher so the loop needs fewer
             // changes. With 4 words it starts at 7 and needs 3 changes. The text must still have
             // at least one word that can take a mistake, or the loop never ends.
-            int eo = 0;
+            int errorsMade = 0;
             
             if (ERRORS > _words.Count())
             {
-                eo = ERRORS - _words.Count()+1;
+                errorsMade = ERRORS - _words.Count()+1;
             }
 
-            while (eo < ERRORS)
+            while (errorsMade < ERRORS)
             {
                 int i = rnd.Next(_words.Count());
                 // A word already changed is never picked again, so each mistake lands on its own
@@ -385,7 +385,7 @@ namespace CorrectIt
                 if (!_wordlings.ElementAt(i).HasChanged() &&
                     Change(i))
                 {
-                    eo++;
+                    errorsMade++;
                     Wordling wl = _wordlings.ElementAt(i);
                     // Slices with the stored offset and old length, so that offset must be current
                     // before the splice.

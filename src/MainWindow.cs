@@ -114,14 +114,14 @@ namespace CorrectIt
         {
             int lastpos = 0;
             wordlings = new Collection<Wordling>();
-            foreach (string wordling in _input)
+            foreach (string word in _input)
             {
-                int pos = ErrorText.Text.IndexOf(wordling, lastpos);
+                int pos = ErrorText.Text.IndexOf(word, lastpos);
                 if (pos > -1)
                 {
-                    Wordling wl = new Wordling(pos, wordling);
+                    Wordling wl = new Wordling(pos, word);
                     wordlings.Add(wl);
-                    lastpos = pos + wordling.Length;
+                    lastpos = pos + word.Length;
                 }
                 else
                 {
@@ -141,13 +141,13 @@ namespace CorrectIt
 
             if (ErrorCount > 0)
             {
-                foreach (int fel in Errors)
+                foreach (int errorIndex in Errors)
                 {
-                    int pos = wordlings.ElementAt(fel).Pos();
+                    int pos = wordlings.ElementAt(errorIndex).Pos();
                     Rect r1 = ErrorText.GetRectFromCharacterIndex(pos, false);
                     // The end rectangle uses the trailing edge of the last character. The width
                     // then runs from the first character's left edge to the last one's right edge.
-                    Rect r2 = ErrorText.GetRectFromCharacterIndex(pos + wordlings.ElementAt(fel).Text().Length - 1, true);
+                    Rect r2 = ErrorText.GetRectFromCharacterIndex(pos + wordlings.ElementAt(errorIndex).Text().Length - 1, true);
                     Rectangle r = new Rectangle();
                     // Does not handle a word that wraps onto two lines.
                     r.Width = r2.Left - r1.Left + r1.Width;
@@ -194,9 +194,9 @@ namespace CorrectIt
             // read.
             if (ErrorCount > 0)
             {
-                foreach (int fel in Errors)
+                foreach (int errorIndex in Errors)
                 {
-                    errorString = errorString + "," + wordlings.ElementAt(fel).Text();
+                    errorString = errorString + "," + wordlings.ElementAt(errorIndex).Text();
                 }
                 // The loop writes a comma before every word, so the first one is cut off: ",a,b"
                 // becomes "a,b".

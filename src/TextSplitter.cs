@@ -37,18 +37,18 @@ namespace CorrectIt
                     '#'
                 });
 
-            Collection<string> cs = new Collection<string>();
+            Collection<string> words = new Collection<string>();
 
-            foreach (string cj in arr)
+            foreach (string piece in arr)
             {
                 // Separators next to each other produce empty pieces, which are dropped here.
-                if (!String.IsNullOrEmpty(cj))
+                if (!String.IsNullOrEmpty(piece))
                 {
-                    cs.Add(cj);
+                    words.Add(piece);
                 }
             }
 
-            return cs.ToArray();
+            return words.ToArray();
         }
     }
 }
