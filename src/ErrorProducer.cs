@@ -389,10 +389,9 @@ namespace CorrectIt
                     Wordling wl = _wordlings.ElementAt(i);
                     // Slices with the stored offset and old length, so that offset must be current
                     // before the splice.
-                    string s = _errorText.Substring(0, wl.Pos()) +
-                               _words[i] +
-                               _errorText.Substring(wl.Pos() + wl.Text().Length);
-                    _errorText = s;
+                    _errorText = _errorText.Substring(0, wl.Pos()) +
+                                 _words[i] +
+                                 _errorText.Substring(wl.Pos() + wl.Text().Length);
 
                     // The text after this word moved by d characters, so every later word's offset
                     // moves by d too.

@@ -10,21 +10,14 @@ namespace CorrectIt
     /// </summary>
     public static class TextSplitter
     {
-        private static char chr(int n)
-        {
-            // Gives the carriage return and line feed codes as chars: chr(13) is '\r' and chr(10)
-            // is '\n'.
-            return (char)n;
-        }
-        
         public static string[] Split(string s)
         {
             string[] arr = s.Split(
                 new char[] 
                 {
                     ' ',
-                    chr(13),
-                    chr(10),
+                    '\r',
+                    '\n',
                     '.',
                     '"',
                     ',',
